@@ -23,7 +23,7 @@ public static class Example
     {
         Engine.Reset();
         PlayerPrefs.SetInt("Muted", muted ? 1 : 0);
-        Make<Camera>("Camera", 0.85f, 0).gameObject.tag = "MainCamera";
+        Make<Camera>("Camera", 0.85f).gameObject.tag = "MainCamera";
         player = Make<Player>("Player");
         player.gameObject.AddComponent<Animator>();
         player.gameObject.AddComponent<AudioSource>();

@@ -39,10 +39,10 @@ public static class Engine
         foreach (var b in fresh) b.Send("Awake");
         foreach (var b in fresh) { b.started = true; b.Send("Start"); }
         var colliders = All<Collider2D>();
-        foreach (var a in colliders)
-            foreach (var b in colliders)
-                if (a == b || !(a.isTrigger || b.isTrigger) || !a.Overlaps(b)) touching.Remove((a, b));
-                else if (touching.Add((a, b))) foreach (var m in a.gameObject.components.OfType<MonoBehaviour>()) m.Send("OnTriggerEnter2D", b);
+        var overlapping = colliders.SelectMany(a => colliders.Where(b => a != b && (a.isTrigger || b.isTrigger) && a.Overlaps(b)), (a, b) => (a, b)).ToHashSet();
+        foreach (var (a, b) in overlapping.Except(touching))
+            foreach (var m in a.gameObject.components.OfType<MonoBehaviour>()) m.Send("OnTriggerEnter2D", b);
+        touching = overlapping;
         SendAll("FixedUpdate");
         SendAll("Update");
         foreach (var o in doomed) { Remove(o); o.transform.SetParent(null); }

@@ -22,7 +22,7 @@ public class SceneBuilder : MonoBehaviour {
 		Vector3 pos=Camera.main.transform.position;
 		if(lastX-pos.x<10)
 		{
-			GameObject instanceObj=GameObject.Instantiate(LayerObject) as GameObject;
+			GameObject instanceObj=GameObject.Instantiate(LayerObject);
 			instanceObj.transform.SetParent(transform)			;
 			// Each new copy sits Width plus a random gap up to MaxGap past the last one.
 			lastX+=Width+Random.Range(0f,MaxGap);

@@ -18,7 +18,7 @@ public class WaterSound : MonoBehaviour {
 			audio.Play ();
 
 		// The splash appears even when muted; only the sound depends on mute.
-		GameObject temp = (GameObject)Instantiate (WaterSplashEffect);
+		GameObject temp = Instantiate (WaterSplashEffect);
 		temp.transform.position = this.transform.position;
 	}
 

@@ -18,8 +18,7 @@ public class WaterSound : MonoBehaviour {
 			audio.Play ();
 
 		// The splash appears even when muted; only the sound depends on mute.
-		GameObject temp = Instantiate (WaterSplashEffect);
-		temp.transform.position = this.transform.position;
+		Instantiate (WaterSplashEffect).transform.position = this.transform.position;
 	}
 
 
